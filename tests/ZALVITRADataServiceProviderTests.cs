@@ -1,4 +1,5 @@
 using System;
+using System.Net.NetworkInformation;
 using System.ServiceModel;
 using FI.ZALVITRA.DataService;
 using Xunit;
@@ -40,6 +41,7 @@ public class ZALVITRADataServiceProviderTests : IClassFixture<ServiceHostFixture
     public void TestConnectionAnswersTrue()
     {
         Assert.True(provider.TestConnection());
+        Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == 8732 && c.State == TcpState.Established);
     }
 
     [Fact]

@@ -94,7 +94,9 @@ namespace FI.ZALVITRA.DataService
         {
             ChannelFactory<IFICDataService> cfac = GetChannel();
             IFICDataService proxy = cfac.CreateChannel();
-            return proxy.TestConnection();
+            bool ret = proxy.TestConnection();
+            cfac.Close();
+            return ret;
         }
     }
 }
