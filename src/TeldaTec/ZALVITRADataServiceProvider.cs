@@ -52,7 +52,7 @@ namespace FI.ZALVITRA.DataService
         public TimeSpan SendTimeout = new TimeSpan(0, 20, 0);
         public TimeSpan ReceiveTimeout = new TimeSpan(0, 20, 0);
 
-        private ChannelFactory<IFICDataService> GetChannel()
+        private ChannelFactory<IFICDataService> GetChannelFactory()
         {
             EndpointAddress ea=new EndpointAddress(ServiceAddress);
             return new ChannelFactory<IFICDataService>(GetBinding(), ea);
@@ -60,7 +60,7 @@ namespace FI.ZALVITRA.DataService
 
         public DataTableQueryResult RefreshDataTable(string companyid, string dtiid, bool forcerefresh)
         {
-            ChannelFactory<IFICDataService> cfac = GetChannel();
+            ChannelFactory<IFICDataService> cfac = GetChannelFactory();
             IFICDataService proxy = cfac.CreateChannel();
             string xmlstring = proxy.RefreshDataTable(companyid, dtiid,forcerefresh);
             XmlDocument xd = new XmlDocument();
@@ -92,7 +92,7 @@ namespace FI.ZALVITRA.DataService
 
         public bool TestConnection()
         {
-            ChannelFactory<IFICDataService> cfac = GetChannel();
+            ChannelFactory<IFICDataService> cfac = GetChannelFactory();
             IFICDataService proxy = cfac.CreateChannel();
             bool ret = proxy.TestConnection();
             cfac.Close();
